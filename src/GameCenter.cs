@@ -3,7 +3,6 @@ using System;
 using System.Runtime.InteropServices;
 
 using UnityEngine.SocialPlatforms;
-using UnityEngine.SocialPlatforms.GameCenter;
 
 public class GameCenter : MonoBehaviour {
 

@@ -7,8 +7,6 @@ using System.Security.Cryptography;
 using System.Text;
 using UnityEngine.UI;
 using LitJson;
-using UnityEngine.AI;
-using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Downloads a promotion config for appName, caches its JSON in PlayerPrefs, and shows either a
@@ -17,6 +15,7 @@ using UnityEngine.SceneManagement;
 public class PromoteEngine : MonoBehaviour, Engine
 {
     public string appName = "PlatBoy";
+    public string configUrl = "https://promote-server.example/promote/game/";
 
     private Texture2D newTexture;
     public Image mPicImage;
@@ -101,7 +100,7 @@ public class PromoteEngine : MonoBehaviour, Engine
 
     IEnumerator LoadNetworkConfig()
     {
-        string url = "https://promote-server.example/promote/game/" + appName;
+        string url = configUrl + appName;
 
         WWW w = new WWW(url);
         // Polls once per frame until the request finishes.
