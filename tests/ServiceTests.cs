@@ -68,10 +68,15 @@ public class ServiceTests : Play
 	[Fact]
 	public void TheIconPromotionShowsAtGameOverAndOpensItsStore()
 	{
-		Begin("ConfigEngine.iconUrl=file://" + promoteFiles + "icon.png", "ConfigEngine.storeUrl=https://store.example/icon");
+		Begin("ConfigEngine.iconUrl=file:///nowhere/icon.png", "ConfigEngine.storeUrl=https://store.example/icon");
 		Press("UIManager.OnGameOver");
 		scene.Wait(0.2f);
 		PromoteIconPanel icon = Object.FindObjectOfType<PromoteIconPanel>();
+		Assert.Equal(0f, icon.transform.localScale.x);
+
+		scene.Set("ConfigEngine.iconUrl", "file://" + promoteFiles + "icon.png");
+		Press("UIManager.OnGameOver");
+		scene.Wait(0.2f);
 		Assert.Equal(1f, icon.transform.localScale.x);
 		Assert.Equal(100f, icon.GetComponent<Transform>().GetChild(0).GetComponent<Image>().sprite.rect.width);
 
@@ -160,7 +165,8 @@ public class ServiceTests : Play
 		Assert.Contains("[StartApp] showAd: no ad loaded", log);
 		Press("StartappEngine.loadInterstial");
 		Press("StartappEngine.showInterstial");
-		Assert.Contains("[StartApp] showAd", log);
+		Press("StartappEngine.showInterstial");
+		Assert.Equal(2, log.FindAll(l => l == "[StartApp] showAd").Count);
 		Press("StartappEngine.showBanner");
 		Assert.Contains("[StartApp] addBanner AUTOMATIC BOTTOM", log);
 	}

@@ -264,6 +264,7 @@ public class UIManagerTests : Play
 		scene.Wait(3);
 		Assert.Equal(0f, scene.Find("HomePanel").transform.localPosition.x);
 		Assert.Equal(1000f, scene.Find("LevelPanel").transform.localPosition.x);
+		Assert.Equal(0f, scene.Find("Play").transform.localPosition.x);
 		Assert.Equal(0f, scene.Find("Settings").transform.localPosition.x);
 	}
 
