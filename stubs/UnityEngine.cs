@@ -122,6 +122,7 @@ namespace UnityEngine
 
         internal void DestroyTree()
         {
+            if (destroyed) return;
             foreach (Transform child in transform.children.ToArray()) child.gameObject.DestroyTree();
             foreach (Component c in components)
             {
