@@ -80,8 +80,8 @@ public class EveryplayEngine : MonoBehaviour
 
     public void StartRecord()
     {
-        // All recording controls do nothing unless the device supports Everyplay and the switch is
-        // on.
+        // The recording controls do nothing unless the device supports Everyplay and the switch is
+        // on; only StopRecord also stops a recording that runs after the switch went off.
         if (Everyplay.IsSupported() && isOn)
         {
             Everyplay.StartRecording();
@@ -91,7 +91,7 @@ public class EveryplayEngine : MonoBehaviour
 
     public void StopRecord()
     {
-        if (Everyplay.IsSupported() && Everyplay.IsRecording() && isOn)
+        if (Everyplay.IsSupported() && Everyplay.IsRecording())
         {
             Everyplay.StopRecording();
             return;

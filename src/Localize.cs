@@ -33,9 +33,9 @@ public class Localize : MonoBehaviour {
 		SpriteRenderer render = GetComponent<SpriteRenderer>();
 		TextMesh mesh = GetComponent<TextMesh>();
 		
-		// Only SystemLanguage.Chinese selects the Chinese assets; every other language gets
-		// English.
-		if (Application.systemLanguage == SystemLanguage.Chinese) {
+		// Chinese, Simplified or Traditional, selects the Chinese assets; every other language
+		// gets English.
+		if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional) {
 			// A SpriteRenderer takes priority over a TextMesh on the same object.
 			if(render)
 			{
@@ -63,7 +63,7 @@ public class Localize : MonoBehaviour {
 	{
 		UILabel ul = GetComponent<UILabel>();
 		
-		if(Application.systemLanguage == SystemLanguage.Chinese)
+		if(Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional)
 		{
 			Debug.Log("chinese");
 			ul.text = zhText;

@@ -174,8 +174,7 @@ public class PromoteEngine : MonoBehaviour, Engine
                     Debug.LogError("can't find iconImg");
                 }
 
-                // The icon is already on screen here, so a caught IOException while saving only
-                // logs.
+                // The icon is already on screen here, so a failure while saving only logs.
                 try
                 {
                     if (!Directory.Exists(GetFilePath()))
@@ -187,7 +186,7 @@ public class PromoteEngine : MonoBehaviour, Engine
                     File.WriteAllBytes(savePath, pngData);
                     Debug.Log("savePath:" + savePath);
                 }
-                catch (IOException e)
+                catch (Exception e)
                 {
                     Debug.LogError(e);
                 }
@@ -202,7 +201,7 @@ public class PromoteEngine : MonoBehaviour, Engine
 
     IEnumerator loadLocalIcon()
     {
-        string iconPath = "file:///" + GetFilePath() + GetFileName(mIconUrl);
+        string iconPath = "file://" + GetFilePath() + GetFileName(mIconUrl);
         Debug.Log("loadLocalImage:" + iconPath);
 
         WWW w = new WWW(iconPath);
@@ -267,6 +266,11 @@ public class PromoteEngine : MonoBehaviour, Engine
             WWW w = new WWW(mPicUrl);
             yield return w;
 
+            if (!string.IsNullOrEmpty(w.error))
+            {
+                yield break;
+            }
+
             newTexture = w.texture;
             byte[] pngData = newTexture.EncodeToPNG();
             //这个texture其实就是一个2D的贴图，这过所有的setting设置都已经完成了。这里得到texture就可以赋值给贴图。
@@ -289,7 +293,7 @@ public class PromoteEngine : MonoBehaviour, Engine
                 File.WriteAllBytes(savePath, pngData);
                 Debug.Log("savePath:" + savePath);
             }
-            catch (IOException e)
+            catch (Exception e)
             {
                 Debug.LogError(e);
             }
@@ -298,7 +302,7 @@ public class PromoteEngine : MonoBehaviour, Engine
 
     IEnumerator loadLocalImage()
     {
-        string imgPath = "file:///" + GetFilePath() + GetFileName(mPicUrl);
+        string imgPath = "file://" + GetFilePath() + GetFileName(mPicUrl);
         Debug.Log("loadLocalImage:" + imgPath);
 
         WWW w = new WWW(imgPath);
@@ -325,7 +329,7 @@ public class PromoteEngine : MonoBehaviour, Engine
     /// </summary>
     private string GetFilePath()
     {
-        return "jar:file://" + Application.dataPath + "!/assets/";
+        return Application.persistentDataPath + "/";
     }
 
     private string GetFileName(string url)

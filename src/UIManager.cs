@@ -171,6 +171,12 @@ public class UIManager : MonoBehaviour {
         }
     }
 
+    // The event is static and outlives this scene, so the handler leaves with this object.
+    void OnDestroy()
+    {
+        AdEngine.onCompleteReward -= onRewardAdCallBack;
+    }
+
 	void Start()
 	{
         
@@ -226,8 +232,12 @@ public class UIManager : MonoBehaviour {
 	
 		if(Input.GetKeyDown(KeyCode.Escape))
 		{
+			// Escape quits the start scene only from the menu, not while it closes the level
+			// selection or the settings.
+			bool onMenu = !setting.gameObject.activeSelf && (!levelPanel.gameObject.activeSelf || levelPanelPosition.tweenFactor == 0);
 			if(inGamePlayPanel.gameObject.activeSelf) 
 			{
+				flag = false;
 				OnPause();
 				StartCoroutine("FalseBooleanValue");
 			}
@@ -247,7 +257,7 @@ public class UIManager : MonoBehaviour {
 				OnSettingBack();
 			}
 
-			if(Application.loadedLevel < 1) 
+			if(Application.loadedLevel < 1 && onMenu) 
 			{
 				Application.Quit();
 			}
@@ -890,7 +900,7 @@ public class UIManager : MonoBehaviour {
         }
         levelCompletePanel.alpha = 1;
         string bundleName = "com.freeman.bike";
-        bundleName = "om.freeman.bike.free";
+        bundleName = "com.freeman.bike.free";
         if (gameCenter != null)
         {
             if (currentLevel == 1)

@@ -42,6 +42,8 @@ public abstract class UITweener : MonoBehaviour
     float factor, waited;
     int direction = 1;
 
+    public float tweenFactor => factor;
+
     public void Play() => Begin(1);
     public void PlayReverse() => Begin(-1);
 

@@ -247,7 +247,6 @@ namespace UnityEngine
             Everyplay.recording = Everyplay.paused = false;
             StartApp.StartAppWrapper.loaded = false;
             StoreControl.noAd = StoreControl.unlimitedTry = false;
-            AdEngine.onCompleteReward = null;
             UIButton.current = null;
         }
 
@@ -376,7 +375,7 @@ namespace UnityEngine
         public static RuntimePlatform platform { get; set; }
         public static SystemLanguage systemLanguage { get; set; }
         public static int targetFrameRate { get; set; }
-        public static string dataPath { get; set; } = Directory.GetCurrentDirectory();
+        public static string persistentDataPath { get; set; } = Path.Combine(Directory.GetCurrentDirectory(), "PersistentData");
         public static string loadedLevelName { get; private set; }
         public static int loadedLevel => scenes.IndexOf(loadedLevelName);
         /// <summary>Stand-in only: Quit was called, so the host ends the run.</summary>
@@ -564,7 +563,7 @@ namespace UnityEngine
 
     public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
     public enum RuntimePlatform { OSXEditor, LinuxPlayer }
-    public enum SystemLanguage { Chinese, English }
+    public enum SystemLanguage { Chinese, ChineseSimplified, ChineseTraditional, English }
     public enum LogType { Error, Exception, Log }
     public enum KeyCode { Escape }
     public enum RenderMode { ScreenSpaceOverlay }

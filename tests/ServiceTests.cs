@@ -39,14 +39,14 @@ public class ServiceTests : Play
 		string folder = Directory.CreateTempSubdirectory().FullName;
 		Directory.CreateDirectory(folder + "/promote/game");
 		File.WriteAllText(folder + "/promote/game/PlatBoy",
-			"{\"name\": \"PlatBoy\", \"pic_url\": \"file://" + promoteFiles + picture + "\", \"app_url\": \"https://store.example/platboy\"}");
+			"{\"name\": \"PlatBoy\", \"pic_url\": \"file://" + picture + "\", \"app_url\": \"https://store.example/platboy\"}");
 		return "file://" + folder + "/promote/game/";
 	}
 
 	[Fact]
 	public void ThePromotionPictureIsFetchedShownAndItsConfigCached()
 	{
-		string config = WriteConfig("pic.png");
+		string config = WriteConfig(promoteFiles + "pic.png");
 		Begin("PromoteEngine.mMode=MODE_IMAGE", "PromoteEngine.configUrl=" + config);
 		scene.Wait(0.2f);
 		Assert.True(Active("PromotePanel"));
@@ -63,6 +63,26 @@ public class ServiceTests : Play
 		scene.Wait(0.2f);
 		Assert.Contains(log, l => l.StartsWith("name=PlatBoy"));
 		Assert.True(Active("PromotePanel"));
+	}
+
+	[Fact]
+	public void ThePictureShowsFromItsCacheButNotAfterAFailedDownload()
+	{
+		Begin("PromoteEngine.mMode=MODE_IMAGE", "PromoteEngine.configUrl=" + WriteConfig("/nowhere/pic.png"));
+		scene.Wait(0.2f);
+		Assert.False(Active("PromotePanel"));
+		Assert.DoesNotContain("[Umeng] Event PromoteShow", log);
+
+		string picture = Directory.CreateTempSubdirectory().FullName + "/pic.png";
+		File.Copy(promoteFiles + "pic.png", picture);
+		string config = WriteConfig(picture);
+		Begin("PromoteEngine.mMode=MODE_IMAGE", "PromoteEngine.configUrl=" + config);
+		scene.Wait(0.2f);
+		File.Delete(picture);
+		Begin("PromoteEngine.mMode=MODE_IMAGE", "PromoteEngine.configUrl=" + config);
+		scene.Wait(0.2f);
+		Assert.True(Active("PromotePanel"));
+		Assert.Equal(320f, scene.Find("Picture").GetComponent<Image>().sprite.rect.width);
 	}
 
 	[Fact]
@@ -134,6 +154,10 @@ public class ServiceTests : Play
 		Assert.Equal("摩托赛车", Label("Title"));
 		Assert.Equal("开始", scene.Find("Sign").GetComponent<TextMesh>().text);
 		Assert.Equal("logo_zh", scene.Find("Logo").GetComponent<SpriteRenderer>().sprite.name);
+
+		Begin("Application.systemLanguage=ChineseSimplified");
+		Assert.Equal("摩托赛车", Label("Title"));
+		Assert.Equal("开始", scene.Find("Sign").GetComponent<TextMesh>().text);
 	}
 
 	[Fact]

@@ -67,6 +67,14 @@ public class UIManagerTests : Play
 		Assert.False(Active("PausePanel"));
 		Assert.True(Active("InGamePanel"));
 		Assert.Contains("[Everyplay] ResumeRecording", log);
+
+		// After a continue by button, the next Escape pauses and stays paused.
+		scene.Key("Escape");
+		scene.Wait(1.5f);
+		Press("UIManager.OnContinue");
+		scene.Key("Escape");
+		scene.Wait(0.1f);
+		Assert.True(Active("PausePanel"));
 	}
 
 	[Fact]
@@ -169,6 +177,8 @@ public class UIManagerTests : Play
 	[Fact]
 	public void GameOverAfterACheckpointOffersTheRewardVideo()
 	{
+		// The second start stands for a scene reload: the first UIManager is destroyed.
+		Begin();
 		Begin();
 		LoadLevel(1);
 		scene.Set("GameManager.isCheckPointCleard", "true");
@@ -186,6 +196,7 @@ public class UIManagerTests : Play
 		Assert.False(Active("GameOverRewardPanel"));
 		Assert.True(Active("InGamePanel"));
 		Assert.Equal("BikeKind3(Clone)", BikeController.instance.name);
+		Assert.Single(log, l => l.StartsWith("onRewardAdCallBack"));
 
 		// No reward video is cached any more: the plain panel shows.
 		Press("UIManager.OnGameOver");
@@ -302,6 +313,19 @@ public class UIManagerTests : Play
 		Press("UIManager.OnFbPage");
 		Assert.Contains("[Browser] open https://play.google.com/store/apps/details?id=com.examplegames.bikerace.hd", log);
 		Assert.Contains("[Browser] open http://m.facebook.com/examplegamesapp/", log);
+
+		// Escape from the settings or the level selection goes back to the menu only.
+		Press("UIManager.OnSetting");
+		scene.Key("Escape");
+		scene.Wait(0.1f);
+		Assert.False(Active("Setting"));
+		Press("UIManager.OnPlay");
+		scene.Wait(2);
+		scene.Key("Escape");
+		scene.Wait(3);
+		Assert.Equal(1000f, scene.Find("LevelPanel").transform.localPosition.x);
+		Assert.False(Application.quitRequested);
+
 		scene.Key("Escape");
 		scene.Wait(0.1f);
 		Assert.True(Application.quitRequested);
