@@ -33,9 +33,8 @@ public class Localize : MonoBehaviour {
 		SpriteRenderer render = GetComponent<SpriteRenderer>();
 		TextMesh mesh = GetComponent<TextMesh>();
 		
-		// Chinese, Simplified or Traditional, selects the Chinese assets; every other language
-		// gets English.
-		if (Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional) {
+		// Every language that is not Chinese gets English.
+		if (isChinese()) {
 			// A SpriteRenderer takes priority over a TextMesh on the same object.
 			if(render)
 			{
@@ -59,11 +58,17 @@ public class Localize : MonoBehaviour {
 		}
 	}
 	
+	// Chinese, Simplified or Traditional, selects the Chinese assets.
+	private static bool isChinese()
+	{
+		return Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional;
+	}
+
 	private void setupLabel()
 	{
 		UILabel ul = GetComponent<UILabel>();
 		
-		if(Application.systemLanguage == SystemLanguage.Chinese || Application.systemLanguage == SystemLanguage.ChineseSimplified || Application.systemLanguage == SystemLanguage.ChineseTraditional)
+		if(isChinese())
 		{
 			Debug.Log("chinese");
 			ul.text = zhText;

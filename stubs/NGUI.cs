@@ -39,10 +39,10 @@ public abstract class UITweener : MonoBehaviour
 {
     public Vector3 from, to;
     public float duration = 1f, delay;
-    float factor, waited;
+    float waited;
     int direction = 1;
 
-    public float tweenFactor => factor;
+    public float tweenFactor { get; private set; }
 
     public void Play() => Begin(1);
     public void PlayReverse() => Begin(-1);
@@ -57,9 +57,9 @@ public abstract class UITweener : MonoBehaviour
     protected void Update()
     {
         if ((waited += Time.deltaTime) < delay) return;
-        factor = Math.Clamp(factor + direction * Time.deltaTime / duration, 0f, 1f);
-        Apply(Vector3.Lerp(from, to, factor));
-        if (factor == (direction > 0 ? 1 : 0)) enabled = false;
+        tweenFactor = Math.Clamp(tweenFactor + direction * Time.deltaTime / duration, 0f, 1f);
+        Apply(Vector3.Lerp(from, to, tweenFactor));
+        if (tweenFactor == (direction > 0 ? 1 : 0)) enabled = false;
     }
 
     protected abstract void Apply(Vector3 value);
