@@ -144,7 +144,7 @@ public class GameCenter : MonoBehaviour {
 			return;
 		}
 
-        GameCenterAchievement[] poopAch = new GameCenterAchievement [iAch.Length];
+        GameCenterAchievement[] achievements = new GameCenterAchievement [iAch.Length];
 
 		for (int i = 0; i < iAch.Length; i++) {
 
@@ -153,19 +153,19 @@ public class GameCenter : MonoBehaviour {
 				continue;
 			}
 			
-			if(poopAch[i] == null) {
+			if(achievements[i] == null) {
 				Debug.Log("*** HandleLoadAchievement ach " + i + " is null");
-                poopAch[i] = new GameCenterAchievement();
+                achievements[i] = new GameCenterAchievement();
 			}
 
-            poopAch[i].completed = iAch[i].completed;
-            poopAch[i].id = iAch[i].id;
+            achievements[i].completed = iAch[i].completed;
+            achievements[i].id = iAch[i].id;
 
 			Debug.Log("*** HandleLoadAchievement id:" + iAch[i].id + 
 				" completed:" + iAch[i].completed);
 		}
 
-		onLoadAchievemnet (poopAch);
+		onLoadAchievemnet (achievements);
 	
 	}
 }

@@ -405,8 +405,8 @@ public class PromoteEngine : MonoBehaviour, Engine
             rt.offsetMin = new Vector2(0, 0);
             rt.offsetMax = new Vector2(0, 0);
 
-            var widgetPrefad = Resources.Load("FEngine/Prefabs/UI/PromoteIconRightBottom");
-            GameObject iconObj = (GameObject) GameObject.Instantiate(widgetPrefad);
+            var widgetPrefab = Resources.Load("FEngine/Prefabs/UI/PromoteIconRightBottom");
+            GameObject iconObj = (GameObject) GameObject.Instantiate(widgetPrefab);
             iconObj.transform.parent = mPanel.transform;
             rt = iconObj.GetComponent<RectTransform>();
             // Half the widget's size left and up, e.g. a 100x100 widget gets (-50, 50).

@@ -1150,10 +1150,10 @@ public class UIManager : MonoBehaviour {
 	void UpdateBikeButton()
 	{
 		// A stored value of 1 under "bike" + index marks the bike as owned.
-		bool isSelectOrBuyBitton = (PlayerPrefs.GetInt ("bike" + bikeCounter, 0) == 1);
+		bool purchased = (PlayerPrefs.GetInt ("bike" + bikeCounter, 0) == 1);
 		int price = bikePrices [bikeCounter];
 		SelectBikeButton sb = FindObjectOfType<SelectBikeButton>();
-		sb.setButtonPrice (price, isSelectOrBuyBitton);
+		sb.setButtonPrice (price, purchased);
 	}
 	
 	public void OnSelectBike()
