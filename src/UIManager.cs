@@ -99,10 +99,10 @@ public class UIManager : MonoBehaviour {
     DataStore ds;
     string data;
 
-    bool flag;
+    bool canContinueByEscape;
 	
 	public static bool isLeftOrRight;
-	private static int launchcaunt;
+	private static int launchCount;
 
 	public int bikeCounter = 0;
 	public bool isRepositionedBike;
@@ -182,13 +182,13 @@ public class UIManager : MonoBehaviour {
         
 		if(Application.internetReachability != NetworkReachability.NotReachable && Application.platform != RuntimePlatform.OSXEditor) 
 		{
-			// launchcaunt is static, so it counts across scene loads. The event goes out on every
+			// launchCount is static, so it counts across scene loads. The event goes out on every
 			// second online Start.
-			launchcaunt++;
+			launchCount++;
 			
-			if(launchcaunt == 2)
+			if(launchCount == 2)
 			{
-				launchcaunt = 0;
+				launchCount = 0;
 				Umeng.Analytics.Event("game_launch");
 			}
 		}
@@ -237,19 +237,19 @@ public class UIManager : MonoBehaviour {
 			bool onMenu = !setting.gameObject.activeSelf && (!levelPanel.gameObject.activeSelf || levelPanelPosition.tweenFactor == 0);
 			if(inGamePlayPanel.gameObject.activeSelf) 
 			{
-				flag = false;
+				canContinueByEscape = false;
 				OnPause();
-				StartCoroutine("FalseBooleanValue");
+				StartCoroutine("EnableContinueByEscape");
 			}
 
 			if(levelPanel.alpha == 1)
 			{
 				OnBack();
 			}
-			if(pausePanel.gameObject.activeSelf && flag) 
+			if(pausePanel.gameObject.activeSelf && canContinueByEscape) 
 			{
 				OnContinue();
-				flag = false;
+				canContinueByEscape = false;
 			}
 
 			if(setting.gameObject.activeSelf) 
@@ -328,13 +328,13 @@ public class UIManager : MonoBehaviour {
         storePanel.gameObject.SetActive(false);
     }
 
-	IEnumerator FalseBooleanValue() 
+	IEnumerator EnableContinueByEscape() 
 	{
 		// WaitForSeconds runs on scaled time, and OnPause has just set timeScale to 0.000001, so
-		// this is about 1 second of real time. Until then flag stays false, so the Escape press
-		// that paused cannot also reach OnContinue further down in the same Update.
+		// this is about 1 second of real time. Until then canContinueByEscape stays false, so the
+		// Escape press that paused cannot also reach OnContinue further down in the same Update.
 		yield return new WaitForSeconds(0.000001f);
-		flag = true;
+		canContinueByEscape = true;
 	}
 
 	public void OnLevelSelect()
