@@ -139,8 +139,6 @@ public class PromoteEngine : MonoBehaviour, Engine
             yield break;
         }
 
-        String imgPath = GetFilePath() + GetFileName(mIconUrl);
-
         WWW w = new WWW(mIconUrl);
         yield return w;
 
@@ -335,8 +333,7 @@ public class PromoteEngine : MonoBehaviour, Engine
     private string GetFileName(string url)
     {
         // Decimal text of the URL's hash, e.g. "-1234567". URLs with equal hashes share one file.
-        string fileName = url.GetHashCode() + string.Empty;
-        return fileName;
+        return url.GetHashCode() + string.Empty;
     }
 
     public void hidePromotePanel()
@@ -385,7 +382,7 @@ public class PromoteEngine : MonoBehaviour, Engine
         if (canvas == null)
         {
             GameObject canvasObj = new GameObject("Canvas");
-            canvas = (Canvas) canvasObj.AddComponent<Canvas>();
+            canvas = canvasObj.AddComponent<Canvas>();
             canvas.renderMode = RenderMode.ScreenSpaceOverlay;
             //可以将画布的大小，是否可以被调节等等信息储存在CanvasScaler 脚本中
             CanvasScaler scaler = canvasObj.AddComponent<UnityEngine.UI.CanvasScaler>();

@@ -65,9 +65,7 @@ public class RateEngine : MonoBehaviour
         }
         else
         {
-            long dayValue = sDayInMillySecond;
-
-            if (curTime - lastShowTime > dayInterval * dayValue)
+            if (curTime - lastShowTime > dayInterval * sDayInMillySecond)
             {
                 showRateDlg();
             }

@@ -360,7 +360,7 @@ public class UIManager : MonoBehaviour {
 	{
 		levelDisplay.text = "Level " + currentLevel;
 
-		AsyncOperation async = Application.LoadLevelAsync(currentLevelName);
+		Application.LoadLevelAsync(currentLevelName);
 		// The bar moves by time and a random rate, not by the load's progress. At an average rate
 		// of 0.25 per second it fills in about 4 seconds. The loop ends only when the value reads
 		// exactly 1.
@@ -899,8 +899,7 @@ public class UIManager : MonoBehaviour {
             NextlevelButton.SetActive(false);
         }
         levelCompletePanel.alpha = 1;
-        string bundleName = "com.freeman.bike";
-        bundleName = "com.freeman.bike.free";
+        string bundleName = "com.freeman.bike.free";
         if (gameCenter != null)
         {
             if (currentLevel == 1)
@@ -1158,7 +1157,6 @@ public class UIManager : MonoBehaviour {
 	
 	public void OnSelectBike()
 	{
-		bool isAdd = false;
 		int price = bikePrices [bikeCounter];
 		bool purchased = PlayerPrefs.GetInt("bike" + bikeCounter, 0)==1;
 		// Bikes with price 0 can be chosen without an ownership entry.

@@ -24,7 +24,7 @@ public class UnityAnalysticEngine : MonoBehaviour {
 
 		for (int i = 0; i < size; i++)
 		{
-			eventData.Add (keys[i], (object)values[i]);
+			eventData.Add (keys[i], values[i]);
 		}
 
 		UnityAnalytics.CustomEvent (eventName, eventData);
